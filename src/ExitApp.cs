@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class ExitApp : MonoBehaviour
+{
+    public ExitApp()
+    {
+    }
+
+    private void Update()
+    {
+        // Either the Cancel button or Escape quits.
+        if (Input.GetButtonDown("Cancel") || Input.GetKeyDown(KeyCode.Escape))
+        {
+            Debug.Log("Exit App");
+            Application.Quit();			
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FailScreen : MonoBehaviour {
+    public RestartWarning warning;
+    public ScreenManager screenManager;
+    public UIPopUp uiPopup;
+    public Text popupMsgLabel;
+    public Text nextButtonLabel;
+    public Text restartButtonLabel;
+    public Text priceLabel;
+
+    PlayerController playerController;
+    public PlayerController PlayerController { set { playerController = value; } }
+
+	public void PayForCheckpoint()
+	{
+		// A new handler is added each call and none is removed here, so repeated purchases can run
+		// earlier handlers again.
+		IAPManager.OnPurchaseComplete += () =>
+		{
+			// Lives and alive state are restored before the popup, so progress is set even if the
+			// popup is closed early.
+			playerController.Lives = SaveGameMgr.RESTART_LIVES;
+			SaveGameMgr.SetPlayerAlive();
+
+			uiPopup.ShowMessage("The buy was succesful", () =>				
+            {	
+				// The fail image fades in, is hidden, and only then does the level restart from
+				// the checkpoint.
+				screenManager.FadeInFailImage(0.25f, () =>
+				{
+					screenManager.failImage.gameObject.SetActive(false);
+					playerController.RestartLevelFromCheckpoint(() =>
+					{
+						playerController.StartGame();
+					});
+				});
+			});
+		};
+			IAPManager.Instance.Purchase(IAPManager.LIVES_PRODUCT);
+	}
+	public void RestartLevel()
+	{
+		warning.ShowWarning();
+	}
+
+    void Start()
+    {
+		// Needs the store product loaded before Start, or GetProduct can give null.
+		priceLabel.text = IAPManager.Instance.GetProduct(IAPManager.LIVES_PRODUCT).metadata.localizedPriceString;
+
+        nextButtonLabel.text = "+5 extra lives";
+        popupMsgLabel.text = "To continue the game buy more lives";
+        restartButtonLabel.text = "Restart Game";
+    }
+
+
+
+}

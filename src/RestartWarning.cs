@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RestartWarning : MonoBehaviour {
+
+	public event System.Action OnWarningFinished;
+
+	public Text message;
+	public RemoveHeadsetWarning removeHeadsetWarning;
+
+	private string m_message = "Are you sure? The saved game will be erased.\n\nWith the full version you don't have any restrictions!";
+
+	public void ShowWarning() {
+		gameObject.SetActive (true);
+		gameObject.GetComponent<UIFaceCamera> ().SetFacingCamera ();
+		message.text = m_message;
+	}
+
+	public void OpenFlushyFishVR() {
+		removeHeadsetWarning.OnTimerEnd += () => {
+			Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.FlushyFishVR");
+		};
+		removeHeadsetWarning.Show ("The Play Store is opening, please remove the phone from your headset");
+	}
+
+	public void PlayFreeVersion() {
+		// Wipes every PlayerPrefs key, so the tutorial flag is written again in the fade callback
+		// before chapter selection loads.
+		PlayerPrefs.DeleteAll ();
+		VRStandardAssets.Utils.VRCameraFade cameraFade = Camera.main.GetComponent<VRStandardAssets.Utils.VRCameraFade> ();
+		cameraFade.FadeImage = cameraFade.defaultImage;
+		// Listeners run after FadeOut finishes, so the scene change happens behind a fully faded
+		// view.
+		cameraFade.OnFadeComplete += () => {
+			if (OnWarningFinished != null) {
+				OnWarningFinished ();
+			}
+			SaveGameMgr.SaveTutorialComplete();
+			LevelSelectionManager.GoToChapterSelection ();
+		};
+		cameraFade.FadeOut (.3f);
+	}
+
+	/// <summary>
+	/// Lives are granted only when OnPurchaseComplete fires; on any other result this warning stays
+	/// open.
+	/// </summary>
+	public void BuyLives() {
+		IAPManager.OnPurchaseComplete += () => {
+			SaveGameMgr.SetPlayerAlive();
+			SaveGameMgr.SaveTotalLives(SaveGameMgr.RESTART_LIVES);
+			
+			if (OnWarningFinished != null) {
+				OnWarningFinished ();
+			}
+			gameObject.SetActive(false);
+		};
+		
+		IAPManager.Instance.Purchase (IAPManager.LIVES_PRODUCT);
+	}
+}
