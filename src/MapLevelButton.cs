@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using VRStandardAssets.Utils;
-using VRStandardAssets.Menu;
 
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;

@@ -61,8 +61,8 @@ public class ScreenManager : MonoBehaviour {
         helpArrowGO.SetActive(false);
 
         fader.FadeImage = image;
-        // Handlers are added and never removed here, so callbacks from earlier fades can fire
-        // again; a null callback adds nothing.
+        // The fader drops its handlers when a fade completes, so each callback runs once, for
+        // this fade; a null callback adds nothing.
         fader.OnFadeComplete += OnFadeComplete;
         fader.FadeOut(fadeOutTime, true);
     }

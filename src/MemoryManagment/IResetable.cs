@@ -1,0 +1,10 @@
+namespace MemoryManagment
+{
+    /// <summary>
+    /// ObjectPoolWithReset calls Reset on an object it hands out again.
+    /// </summary>
+    public interface IResetable
+    {
+        void Reset();
+    }
+}
