@@ -116,6 +116,7 @@ public class LevelScene
         s.popup.popup = Make("Panel", s.popup.transform);
         s.popup.popup.AddComponent<UIFaceCamera>();
         s.popup.button = Child<Button>("Accept", s.popup.popup.transform);
+        s.popup.button.onClick.AddListener(s.popup.HideMessage);
         s.popup.label = Child<Text>("Label", s.popup.popup.transform);
         s.popup.popup.SetActive(false);
         s.popup.gameObject.AddComponent<IAPPopUpMessages>().popup = s.popup;
