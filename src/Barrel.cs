@@ -48,6 +48,11 @@ public class Barrel : MonoBehaviour
     /// </summary>
     public void EnterBarrel(PlayerController player, bool playEffects, bool animate)
     {
+        // A restore can seat the player here straight from another barrel, which is then empty.
+        if (player.m_currentBarrel && player.m_currentBarrel != this)
+        {
+            player.m_currentBarrel.m_currentPlayer = null;
+        }
         m_currentPlayer = player;
         player.m_currentBarrel = this;
         if (m_checkPoint)
@@ -60,7 +65,15 @@ public class Barrel : MonoBehaviour
         }
         if (m_blockMover)
         {
-            m_blockMover.Move();
+            // A restore leaves the mover stopped until the game starts again and resumes it.
+            if (playEffects)
+            {
+                m_blockMover.Move();
+            }
+            else
+            {
+                m_blockMover.m_activated = true;
+            }
         }
         if (playEffects)
         {

@@ -97,7 +97,7 @@ public class BlockMover : MonoBehaviour
 				// Turns round only when no player is on the barrel; the new start point is where
 				// it turned.
 				if( !m_barrel || !m_barrel.m_currentPlayer ) {
-					m_goingBack = true;
+					m_goingBack = !m_goingBack;
 					m_startPos = transform.position;
 					m_moveDirection = -m_moveDirection;
 				}
