@@ -171,12 +171,6 @@ namespace UnityEngine
             return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
-            return dot > 0.999999f ? 0f : 2f * (float)Math.Acos(Math.Min(dot, 1f)) * Mathf.Rad2Deg;
-        }
-
         public override string ToString() => string.Format("({0:F3}, {1:F3}, {2:F3}, {3:F3})", x, y, z, w);
     }
 
@@ -208,8 +202,7 @@ namespace UnityEngine
 
         public static void InitState(int seed) { s_random = new System.Random(seed); }
         public static float value => (float)s_random.NextDouble();
-        // The int form excludes max, the float form includes it, as in Unity.
+        // Like Unity's, max is excluded.
         public static int Range(int min, int max) => max <= min ? min : s_random.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * value;
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
 
         public Vector3 position
