@@ -57,19 +57,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public int playCount;
-        public float delay;
 
-        public void Play()
-        {
-            playCount++;
-            delay = 0f;
-        }
+        public void Play() => playCount++;
 
-        public void PlayDelayed(float delay)
-        {
-            playCount++;
-            this.delay = delay;
-        }
+        public void PlayDelayed(float delay) => playCount++;
     }
 
     public class Material : Object
