@@ -13,7 +13,7 @@ public class CoinGenerator : MonoBehaviour {
     public EDirection direction;
 
     // Use this for initialization
-    void Start () {
+    void Awake () {
         Vector3 localPos = Vector3.zero;
         // Coins are spaced coinSeparation apart from the local origin; for example, 3 coins at 2
         // sit at 0, 2 and 4.

@@ -153,9 +153,6 @@ public class PlayerController : MonoBehaviour
         m_level = LevelSelectionManager.CurrentLevel();
         m_coins = SaveGameMgr.GetTotalCoins();
         m_stars = SaveGameMgr.GetTotalStars();
-        // Counted once in Awake, before any coin is collected and disabled, so it is the level's
-        // full coin count used by CoinLogic.
-        m_totalCoinsInThisLevel = GameObject.FindGameObjectsWithTag("Coin").Length;
         // Reaching a level marks it unlocked even if it is entered directly.
         SaveGameMgr.SaveLevelUnlocked(m_level);
         m_starsGot = new bool[3];
@@ -172,6 +169,13 @@ public class PlayerController : MonoBehaviour
         dieSFXPool = FFPoolUtils.NewSFXPool(1, crashSFX);
         inSFXPool = FFPoolUtils.NewSFXPool(2, inSFX);
         outSFXPool = FFPoolUtils.NewSFXPool(2, outSFX);
+    }
+
+    void Start()
+    {
+        // Counted once in Start, after every Awake (where CoinGenerator lays its coins) and before
+        // any coin is collected and disabled, so it is the level's full coin count used by CoinLogic.
+        m_totalCoinsInThisLevel = GameObject.FindGameObjectsWithTag("Coin").Length;
     }
 
     public void LaunchOutCanonParticles(Vector3 canonDirection)

@@ -93,7 +93,9 @@ public class LevelTests : EngineTest
     [Fact]
     public void ShotsCarryThePlayerThroughCoinsAndStarIntoTheWellAndSaveTheResult()
     {
-        LevelScene s = Begin(LevelScene.Load());
+        LevelScene s = LevelScene.Load();
+        LevelScene.Make("Coin", null, "Coin", 0f, 10f).AddComponent<Collider>();
+        Begin(s);
         LevelScene.Click();
         Assert.Null(s.player.m_currentBarrel);
         Engine.Run(1f);
@@ -110,12 +112,12 @@ public class LevelTests : EngineTest
         Assert.Equal(1, SaveGameMgr.GetTotalStars());
         Assert.Equal(1, SaveGameMgr.GetLevelStars(1));
         Assert.True(SaveGameMgr.IsStarCollected(1, 0));
-        Assert.Equal(100, SaveGameMgr.GetCoinsPerc(1));
+        Assert.Equal(75, SaveGameMgr.GetCoinsPerc(1));
         Assert.Equal(3, SaveGameMgr.GetTotalCoins());
         Assert.Equal(5, SaveGameMgr.GetTotalLives());
         Assert.True(SaveGameMgr.GetTopScore(1) > 0f);
         Assert.True(Camera.main.GetComponent<CamaraParticles>().m_celebrationParticles.activeSelf);
-        Assert.Equal("100%", s.reward.coins.text);
+        Assert.Equal("75%", s.reward.coins.text);
         Assert.Equal("1", s.reward.stars.text);
         Assert.Equal("3", s.reward.totalCoins.text);
         Assert.True(s.screens.endImage.gameObject.activeSelf);
