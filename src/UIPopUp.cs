@@ -22,11 +22,16 @@ public class UIPopUp : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// OnAccept is added to the button and not removed here, so it also runs for later messages.
+	/// OnAccept runs once, on the accept of this message: its listener removes itself from the button.
 	/// </summary>
 	public void ShowMessage(string message, UnityAction OnAccept) {
 		ShowMessage (message);
-		button.onClick.AddListener (OnAccept);
+		UnityAction acceptOnce = null;
+		acceptOnce = () => {
+			button.onClick.RemoveListener (acceptOnce);
+			OnAccept ();
+		};
+		button.onClick.AddListener (acceptOnce);
 	}
 
 	public void HideMessage() {

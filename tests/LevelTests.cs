@@ -234,6 +234,22 @@ public class LevelTests : EngineTest
         Assert.Same(s.firstBarrel, s.player.m_currentBarrel);
         Assert.Same(s.firstBarrel.transform, s.player.transform.parent);
         Assert.Equal("5", s.hud.m_livesTxt.Text);
+
+        // The paid OK's restart ran once: a later declined try's OK only hides the popup.
+        s.player.Lives = 1;
+        LevelScene.Click();
+        Engine.Run(2.5f);
+        StoreStandIn.SetPaid(null);
+        s.fail.PayForCheckpoint();
+        Engine.Run(0.1f);
+        Assert.Equal("The payment was declined", s.popup.label.text);
+        s.popup.button.onClick.Invoke();
+        Engine.Run(2f);
+        Assert.False(s.popup.popup.activeSelf);
+        Assert.True(s.screens.failImage.gameObject.activeSelf);
+        Assert.Null(s.player.transform.parent);
+        Assert.Equal(0, SaveGameMgr.GetTotalLives());
+        Assert.True(SaveGameMgr.WasPlayerDead());
     }
 
     [Fact]

@@ -150,8 +150,8 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        /// <summary>For a test's own call only: later purchases are paid, with receipts in this state.</summary>
-        public static void SetPaid(GooglePurchaseState state = GooglePurchaseState.Purchased) => s_paidAs = state;
+        /// <summary>For a test's own call only: later purchases are paid, with receipts in this state (null: unpaid again).</summary>
+        public static void SetPaid(GooglePurchaseState? state = GooglePurchaseState.Purchased) => s_paidAs = state;
 
         internal static void Reset() => s_paidAs = null;
 

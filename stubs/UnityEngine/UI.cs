@@ -13,6 +13,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => m_listeners.Add(call);
 
+        public void RemoveListener(UnityAction call) => m_listeners.Remove(call);
+
         public void Invoke()
         {
             foreach (UnityAction call in m_listeners.ToArray())
