@@ -24,21 +24,23 @@ public class FailScreen : MonoBehaviour {
 			playerController.Lives = SaveGameMgr.RESTART_LIVES;
 			SaveGameMgr.SetPlayerAlive();
 
-			uiPopup.ShowMessage("The buy was succesful", () =>				
-            {	
-				// The fail image fades in, is hidden, and only then does the level restart from
-				// the checkpoint.
-				screenManager.FadeInFailImage(0.25f, () =>
-				{
-					screenManager.failImage.gameObject.SetActive(false);
-					playerController.RestartLevelFromCheckpoint(() =>
-					{
-						playerController.StartGame();
-					});
-				});
-			});
+			uiPopup.ShowMessage("The buy was succesful", RestartFromCheckpoint);
 		};
 			IAPManager.Instance.Purchase(IAPManager.LIVES_PRODUCT);
+	}
+
+	// Also run when the restart warning's lives are bought: the fail image fades in, is hidden, and
+	// only then does the level restart from the checkpoint with the saved lives.
+	void RestartFromCheckpoint()
+	{
+		screenManager.FadeInFailImage(0.25f, () =>
+		{
+			screenManager.failImage.gameObject.SetActive(false);
+			playerController.RestartLevelFromCheckpoint(() =>
+			{
+				playerController.StartGame();
+			});
+		});
 	}
 	public void RestartLevel()
 	{
@@ -53,6 +55,7 @@ public class FailScreen : MonoBehaviour {
         nextButtonLabel.text = "+5 extra lives";
         popupMsgLabel.text = "To continue the game buy more lives";
         restartButtonLabel.text = "Restart Game";
+        warning.OnWarningFinished += RestartFromCheckpoint;
     }
 
 

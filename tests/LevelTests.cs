@@ -267,6 +267,10 @@ public class LevelTests : EngineTest
         Assert.False(s.restartWarning.gameObject.activeSelf);
         Assert.Equal(5, SaveGameMgr.GetTotalLives());
         Assert.False(SaveGameMgr.WasPlayerDead());
+        Engine.Run(2f);
+        Assert.False(s.screens.failImage.gameObject.activeSelf);
+        Assert.Same(s.firstBarrel, s.player.m_currentBarrel);
+        Assert.Equal(5, s.player.m_lives);
 
         // The store-page button is the warning's only Open... method.
         typeof(RestartWarning).GetMethods().First(m => m.Name.StartsWith("Open")).Invoke(s.restartWarning, null);
