@@ -63,8 +63,8 @@ public class BlockMover : MonoBehaviour
 		m_startPos = transform.position;
 		m_goingBack = false;
 		m_barrel = GetComponentInChildren<Barrel>();
-		// Resumes only if the child barrel has a player on board.
-		PlayerController.OnGameStart += () => { if( m_barrel && m_barrel.m_currentPlayer ) { m_stop = false; } };
+		// Every mover resumes; m_activated, m_loop and m_returnToStart decide what it does next.
+		PlayerController.OnGameStart += () => { m_stop = false; };
 		PlayerController.OnGameOver += () => { m_stop = true; };
 		PlayerController.OnLoseLife += ( obj ) => {
 			m_stop = true;

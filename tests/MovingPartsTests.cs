@@ -157,6 +157,8 @@ public class MovingPartsTests : EngineTest
     {
         LevelScene s = Load();
         BlockMover mover = Mover(s.secondBarrel, true);
+        BlockMover empty = Mover(MakeBarrel("Empty", 0f, -20f, 0f), true);
+        empty.m_activated = true;
         StartGame();
         Click();
         Run(1.5f);
@@ -171,6 +173,9 @@ public class MovingPartsTests : EngineTest
         Assert.InRange(stopped.x, 8.5f, 9.9f);
         Run(1.5f);
         Assert.InRange(mover.transform.position.x, 9.9f, 10.1f);
+        Vector3 was = empty.transform.position;
+        Run(0.1f);
+        Assert.NotEqual(was, empty.transform.position);
     }
 
     [Fact]
