@@ -23,7 +23,7 @@ public class LevelSelectionUI : MonoBehaviour {
         int firstLevelID = lastLevelID - 9;
         int bossLevel = 30 + chapter ;
 
-        string lastUnlock = LevelSelectionManager.LastLevelUnlockedName(firstLevelID, lastLevelID, bossLevel);
+        string lastUnlock = LevelSelectionManager.LastLevelUnlockedName(firstLevelID, lastLevelID + 1, bossLevel);
         Debug.Log(lastUnlock);
         m_levelTxt.Text = lastUnlock;
     }

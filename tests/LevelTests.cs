@@ -326,10 +326,10 @@ public class LevelTests : EngineTest
     [Fact]
     public void ASlowerFinishKeepsTheSavedBestTimeAndAFasterOneReplacesIt()
     {
-        SaveGameMgr.SaveTopScore(1, 3f);
+        SaveGameMgr.SaveTopScore(1, 3.0625f);
         LevelScene s = PlayThrough();
-        Assert.Equal(3f, SaveGameMgr.GetTopScore(1));
-        Assert.Equal("00:03:00", s.reward.time.text);
+        Assert.Equal(3.0625f, SaveGameMgr.GetTopScore(1));
+        Assert.Equal("00:03:062", s.reward.time.text);
         SaveGameMgr.SaveTopScore(1, 100f);
         s = PlayThrough();
         Assert.InRange(SaveGameMgr.GetTopScore(1), 5f, 6f);

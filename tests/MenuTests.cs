@@ -140,8 +140,10 @@ public class MenuTests : EngineTest
     public void LevelMapShowsResultsHighlightsAndOpensLevel()
     {
         Load("MainMenu");
-        SaveLevelUnlocked(1);
-        SaveLevelUnlocked(2);
+        for (int i = 1; i < 10; i++)
+        {
+            SaveLevelUnlocked(i);
+        }
         SaveTopScore(2, 65.5f);
         SaveLevelStars(2, 2);
         SaveCoinsPerc(2, 80f);
@@ -162,7 +164,7 @@ public class MenuTests : EngineTest
         ui.m_levelTxt = Txt(ui);
         Step();
         Equal(new[] { "1:5:500", "2 / 3", "80 %" }, new[] { level.m_topScoreTxt.Text, level.m_starsTxt.Text, level.m_coinsTxt.Text });
-        Equal(new[] { "40", "5", "40", "5", "Level 2" }, new[] { menu.m_coinsTxt.Text, menu.m_starsTxt.Text, ui.m_coinsTxt.Text, ui.m_starsTxt.Text, ui.m_levelTxt.Text });
+        Equal(new[] { "40", "5", "40", "5", "Level 9" }, new[] { menu.m_coinsTxt.Text, menu.m_starsTxt.Text, ui.m_coinsTxt.Text, ui.m_starsTxt.Text, ui.m_levelTxt.Text });
 
         level.OnPointerEnter(null);
         Run(0.4f);

@@ -30,7 +30,7 @@ namespace RALNEZO
 			int seconds = (int)time % 60;
 			// Only the fractional part supplies milliseconds, so 75.25 gives "01:15:250".
 			int milliseconds = (int)(time * 1000f) % 1000;
-			return minute.ToString("00") + ":" + seconds.ToString("00") + ":" + milliseconds.ToString("00");
+			return minute.ToString("00") + ":" + seconds.ToString("00") + ":" + milliseconds.ToString("000");
 		}
 	}
 }
