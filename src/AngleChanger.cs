@@ -93,16 +93,16 @@ public class AngleChanger : MonoBehaviour {
 				m_angleIndex++;
 				if (m_angleIndex == m_angles.Length) {
 					// Turn back without repeating the last angle: with three angles, index 3
-					// becomes 1.
-					m_angleIndex -= 2;
+					// becomes 1; a single angle stays at 0.
+					m_angleIndex = Mathf.Max(0, m_angleIndex - 2);
 					m_inc = false;
 				}
 			}
 			else {
 				m_angleIndex--;
 				if (m_angleIndex < 0) {
-					// Likewise, after index 0 the next target is index 1.
-					m_angleIndex = 1;
+					// Likewise, after index 0 the next target is index 1 (0 with a single angle).
+					m_angleIndex = Mathf.Min(1, m_angles.Length - 1);
 					m_inc = true;
 				}
 			}

@@ -55,6 +55,11 @@ public class AutomaticRotationFacingTarget : MonoBehaviour
         speed = -1f;
         myTrans = transform;
         originalPosition = myTrans.position;
+        // A target set in the inspector is circled too, its position cached as the Target setter does.
+        if (target)
+        {
+            targetPosition = target.position;
+        }
 
     }
 

@@ -180,10 +180,11 @@ public class PlayerController : MonoBehaviour
 
     public void LaunchOutCanonParticles(Vector3 canonDirection)
     {
-		// This adds a new handler on every launch; each reset runs all handlers added so far, and
-		// the last one added sets the final direction.
-		goOutParticlesPool.OnResetAction += (GameObject go) =>
+		// The reset action is replaced on every launch: the pool's particle reset, then this
+		// launch's direction.
+		goOutParticlesPool.OnResetAction = (GameObject go) =>
 		{
+			FFPoolUtils.ResetParticles(go);
 			go.transform.LookAt(go.transform.position + canonDirection);
 		};
 		FFPoolUtils.NewGO (this.transform, goOutParticlesPool, 2);
@@ -191,8 +192,9 @@ public class PlayerController : MonoBehaviour
 
     public void LaunchInCanonParticles(Vector3 canonDirection)
     {
-        goInParticlesPool.OnResetAction += (GameObject go) =>
+        goInParticlesPool.OnResetAction = (GameObject go) =>
         {
+            FFPoolUtils.ResetParticles(go);
             go.transform.LookAt(go.transform.position + canonDirection);
         };
         FFPoolUtils.NewGO(this.transform, goInParticlesPool, 2);
@@ -707,7 +709,7 @@ public class PlayerController : MonoBehaviour
             Die();
             return;
         }
-        else if (other.gameObject.tag.CompareTo("Kill") == 0 && (!m_currentBarrel || m_currentBarrel.acceptCollisions))
+        else if (other.gameObject.tag.CompareTo("Kill") == 0 && !m_currentBarrel)
         {
             Die();
             return;

@@ -59,15 +59,15 @@ public class UIInfo : MonoBehaviour {
 	}
 
 	void Awake() {
-		// Life and star handlers are attached only once a game has started.
+		// Life and star handlers are attached once; they show nothing until a game has started.
 		PlayerController.OnGameStart += () => {
 			canBeShown = true;
-			PlayerController.OnGetLife += (int lives) => {
-				ShowAchievement (EType.LIVES, lives);
-			};
-			PlayerController.OnStarsChange += (int stars) => {
-				ShowAchievement (EType.STARS, stars);
-			};
+		};
+		PlayerController.OnGetLife += (int lives) => {
+			ShowAchievement (EType.LIVES, lives);
+		};
+		PlayerController.OnStarsChange += (int stars) => {
+			ShowAchievement (EType.STARS, stars);
 		};
 		PlayerController.OnGameOver += () => {
 			canBeShown = false;

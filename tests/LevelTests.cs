@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -75,6 +76,16 @@ public class LevelTests : EngineTest
         Assert.Equal("2", s.hud.m_livesTxt.Text);
         Assert.True(s.screens.helpArrowGO.activeSelf);
         Assert.Equal(0f, s.screens.fadeImage.color.a);
+
+        // A target set in the inspector is circled as one set through Target.
+        AutomaticRotationFacingTarget orbit = LevelScene.Make("Orbit").AddComponent<AutomaticRotationFacingTarget>();
+        orbit.target = GameObject.FindGameObjectWithTag("Well").transform;
+        orbit.radius = orbit.time = 5f;
+        Engine.Step();
+        orbit.StartTravelling();
+        Engine.Run(1f);
+        Vector3 fromTarget = orbit.transform.position - orbit.target.position;
+        Assert.Equal(5f, new Vector3(fromTarget.x, 0f, fromTarget.z).magnitude, 3);
     }
 
     [Fact]
@@ -125,10 +136,13 @@ public class LevelTests : EngineTest
         Assert.False(s.player.m_pawn.activeSelf);
     }
 
+    static int Handlers(string playerEvent) => ((System.Delegate)typeof(PlayerController).GetField(playerEvent, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetInvocationList().Length;
+
     [Fact]
     public void KillLosesALifeThenFadesAndRestartsInTheBarrelLeft()
     {
         LevelScene s = Begin(LevelScene.Load());
+        int starHandlers = Handlers("OnStarsChange");
         GameObject spikes = Spikes();
         LevelScene.Click();
         Engine.Run(0.4f);
@@ -142,7 +156,10 @@ public class LevelTests : EngineTest
         Assert.Equal(0f, s.screens.fadeImage.color.a);
         Assert.Same(s.firstBarrel, s.player.m_currentBarrel);
         Assert.Equal(Vector3.zero, s.player.transform.localPosition);
+        Assert.Equal(starHandlers, Handlers("OnStarsChange"));
         spikes.SetActive(false);
+        // A kill object at the next barrel spares the player while it enters that barrel.
+        LevelScene.Make("Spikes2", null, "Kill", 8f).AddComponent<Collider>();
         LevelScene.Click();
         Engine.Run(1f);
         Assert.Same(s.secondBarrel, s.player.m_currentBarrel);
