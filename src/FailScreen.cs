@@ -11,14 +11,17 @@ public class FailScreen : MonoBehaviour {
     public Text priceLabel;
 
     PlayerController playerController;
+    System.Action onLivesBought;
     public PlayerController PlayerController { set { playerController = value; } }
 
 	public void PayForCheckpoint()
 	{
-		// A new handler is added each call and none is removed here, so repeated purchases can run
-		// earlier handlers again.
-		IAPManager.OnPurchaseComplete += () =>
+		// The handler of an earlier try is replaced, and it runs once, so a purchase restores
+		// lives and shows the popup once.
+		IAPManager.OnPurchaseComplete -= onLivesBought;
+		onLivesBought = () =>
 		{
+			IAPManager.OnPurchaseComplete -= onLivesBought;
 			// Lives and alive state are restored before the popup, so progress is set even if the
 			// popup is closed early.
 			playerController.Lives = SaveGameMgr.RESTART_LIVES;
@@ -26,6 +29,7 @@ public class FailScreen : MonoBehaviour {
 
 			uiPopup.ShowMessage("The buy was succesful", RestartFromCheckpoint);
 		};
+		IAPManager.OnPurchaseComplete += onLivesBought;
 			IAPManager.Instance.Purchase(IAPManager.LIVES_PRODUCT);
 	}
 

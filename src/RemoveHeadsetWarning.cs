@@ -19,6 +19,8 @@ public class RemoveHeadsetWarning : MonoBehaviour {
 		gameObject.SetActive (true);
 		gameObject.GetComponent<UIFaceCamera> ().SetFacingCamera ();
 		timer = timeToRemoveHeadset;
+		// A second Show starts the countdown again instead of running a second one beside it.
+		StopAllCoroutines ();
 		StartCoroutine (OpenPlayStoreCoroutine());
 	}
 

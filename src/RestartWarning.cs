@@ -9,6 +9,8 @@ public class RestartWarning : MonoBehaviour {
 	public RemoveHeadsetWarning removeHeadsetWarning;
 
 	private string m_message = "Are you sure? The saved game will be erased.\n\nWith the full version you don't have any restrictions!";
+	private System.Action m_openStorePage;
+	private System.Action m_onLivesBought;
 
 	public void ShowWarning() {
 		gameObject.SetActive (true);
@@ -17,9 +19,12 @@ public class RestartWarning : MonoBehaviour {
 	}
 
 	public void OpenFlushyFishVR() {
-		removeHeadsetWarning.OnTimerEnd += () => {
+		// The handler of an earlier press is replaced, so the page opens once.
+		removeHeadsetWarning.OnTimerEnd -= m_openStorePage;
+		m_openStorePage = () => {
 			Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.FlushyFishVR");
 		};
+		removeHeadsetWarning.OnTimerEnd += m_openStorePage;
 		removeHeadsetWarning.Show ("The Play Store is opening, please remove the phone from your headset");
 	}
 
@@ -43,10 +48,12 @@ public class RestartWarning : MonoBehaviour {
 
 	/// <summary>
 	/// Lives are granted only when OnPurchaseComplete fires; on any other result this warning stays
-	/// open.
+	/// open. The handler of an earlier try is replaced, and it runs once.
 	/// </summary>
 	public void BuyLives() {
-		IAPManager.OnPurchaseComplete += () => {
+		IAPManager.OnPurchaseComplete -= m_onLivesBought;
+		m_onLivesBought = () => {
+			IAPManager.OnPurchaseComplete -= m_onLivesBought;
 			SaveGameMgr.SetPlayerAlive();
 			SaveGameMgr.SaveTotalLives(SaveGameMgr.RESTART_LIVES);
 			
@@ -55,6 +62,7 @@ public class RestartWarning : MonoBehaviour {
 			}
 			gameObject.SetActive(false);
 		};
+		IAPManager.OnPurchaseComplete += m_onLivesBought;
 		
 		IAPManager.Instance.Purchase (IAPManager.LIVES_PRODUCT);
 	}

@@ -10,6 +10,8 @@ public class YouWereDeadWarning : MonoBehaviour {
 	public GameObject blockerGO;
 
 	private string m_message = "You run out of lives.\n\nIn the free version you need to buy more lives to not lose the progression.\n\nThe full game doesn't have any restriction.";
+	private System.Action m_openStorePage;
+	private System.Action m_onLivesBought;
 
 	/// <summary>
 	/// The blocker closes only after a successful lives purchase or once the restart fade
@@ -23,9 +25,12 @@ public class YouWereDeadWarning : MonoBehaviour {
 	}
 
 	public void OpenFlushyFishVR() {
-		removeHeadsetWarning.OnTimerEnd += () => {
+		// The handler of an earlier press is replaced, so the page opens once.
+		removeHeadsetWarning.OnTimerEnd -= m_openStorePage;
+		m_openStorePage = () => {
 			Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.FlushyFishVR");
 		};
+		removeHeadsetWarning.OnTimerEnd += m_openStorePage;
 		removeHeadsetWarning.Show ("The Play Store is opening, please remove the phone from your headset");
 	}
 
@@ -45,10 +50,12 @@ public class YouWereDeadWarning : MonoBehaviour {
 
 	/// <summary>
 	/// The warning and blocker close only when OnPurchaseComplete fires; an error or refund leaves
-	/// both open.
+	/// both open. The handler of an earlier try is replaced, and it runs once.
 	/// </summary>
 	public void BuyMoreLives() {
-		IAPManager.OnPurchaseComplete += () => {
+		IAPManager.OnPurchaseComplete -= m_onLivesBought;
+		m_onLivesBought = () => {
+			IAPManager.OnPurchaseComplete -= m_onLivesBought;
 			SaveGameMgr.SetPlayerAlive();
 			SaveGameMgr.SaveTotalLives(SaveGameMgr.RESTART_LIVES);
 			blockerGO.SetActive (false);
@@ -57,6 +64,7 @@ public class YouWereDeadWarning : MonoBehaviour {
 			}
 			gameObject.SetActive (false);
 		};
+		IAPManager.OnPurchaseComplete += m_onLivesBought;
 		
 		IAPManager.Instance.Purchase (IAPManager.LIVES_PRODUCT);
 	}

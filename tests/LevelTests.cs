@@ -273,6 +273,8 @@ public class LevelTests : EngineTest
     public void RestartWarningSellsLivesOnlyWhenPaidAndOpensTheStorePageAfterTheCountdown()
     {
         LevelScene s = Dead();
+        int finished = 0;
+        s.restartWarning.OnWarningFinished += () => finished++;
         s.fail.RestartLevel();
         s.restartWarning.BuyLives();
         Engine.Run(0.1f);
@@ -288,11 +290,21 @@ public class LevelTests : EngineTest
         Assert.False(s.screens.failImage.gameObject.activeSelf);
         Assert.Same(s.firstBarrel, s.player.m_currentBarrel);
         Assert.Equal(5, s.player.m_lives);
+        // Each purchase ran the warning's handler once: the first declined, a later one from the fail screen.
+        s.player.Lives = 1;
+        LevelScene.Click();
+        Engine.Run(2.5f);
+        s.fail.PayForCheckpoint();
+        Engine.Run(0.1f);
+        Assert.Equal(1, finished);
 
-        // The store-page button is the warning's only Open... method.
-        typeof(RestartWarning).GetMethods().First(m => m.Name.StartsWith("Open")).Invoke(s.restartWarning, null);
+        // The store-page button is the warning's only Open... method; a second press starts the countdown again.
+        MethodInfo open = typeof(RestartWarning).GetMethods().First(m => m.Name.StartsWith("Open"));
+        open.Invoke(s.restartWarning, null);
         Assert.True(s.removeHeadset.gameObject.activeSelf);
         Assert.Contains("remove the phone", s.removeHeadset.message.text);
+        Engine.Run(2f);
+        open.Invoke(s.restartWarning, null);
         Engine.Step();
         Assert.Equal("Opening in... 5", s.removeHeadset.timeText.text);
         Engine.Run(5f);

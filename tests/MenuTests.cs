@@ -365,6 +365,8 @@ public class MenuTests : EngineTest
         BombIntro intro = Intro();
         Run(2.2f);
         YouWereDeadWarning dead = intro.deadWarning;
+        int finished = 0;
+        dead.OnWarningFinished += () => finished++;
         True(dead.gameObject.activeSelf && dead.blockerGO.activeSelf && !intro.freeVersionWarning.gameObject.activeSelf);
 
         Array.Find(dead.GetType().GetMethods(), m => m.Name.StartsWith("Open")).Invoke(dead, null);
@@ -376,7 +378,7 @@ public class MenuTests : EngineTest
         dead.BuyMoreLives();
         Step();
         False(dead.gameObject.activeSelf || dead.blockerGO.activeSelf || WasPlayerDead());
-        True(GetTotalLives() == 5 && intro.introImagesGO.activeSelf);
+        True(GetTotalLives() == 5 && intro.introImagesGO.activeSelf && finished == 1);
 
         dead.PlayFreeVersion();
         Run(0.4f);
