@@ -290,7 +290,7 @@ public class LevelTests : EngineTest
         Assert.False(s.screens.failImage.gameObject.activeSelf);
         Assert.Same(s.firstBarrel, s.player.m_currentBarrel);
         Assert.Equal(5, s.player.m_lives);
-        // Each purchase ran the warning's handler once: the first declined, a later one from the fail screen.
+        // The warning's handler ran once, for the paid try: not again for the declined one, nor for a later buy on the fail screen.
         s.player.Lives = 1;
         LevelScene.Click();
         Engine.Run(2.5f);
