@@ -258,13 +258,13 @@ public class DragonBoss : MonoBehaviour {
         foreach(GameObject go in m_objects) {
             go.SetActive(false);
         }
-        GameObject got = Instantiate(m_deathParticles, m_transform.position, Quaternion.identity) as GameObject;
+        GameObject got = Instantiate(m_deathParticles, m_transform.position, Quaternion.identity);
         Destroy(got, 4f);
         yield return new WaitForSeconds(1f);
         foreach( GameObject go in m_showAfterDeath ) {
             go.SetActive( true );
         }
-        got = Instantiate( m_starPrefab, m_transform.position, Quaternion.identity ) as GameObject;
+        got = Instantiate( m_starPrefab, m_transform.position, Quaternion.identity );
         Transform star = got.transform;
         SinMovement sinMover = got.GetComponent<SinMovement>();
         sinMover.Disable();
@@ -290,7 +290,7 @@ public class DragonBoss : MonoBehaviour {
         // Only objects tagged PK hurt the boss, and each must carry a Bullet with a running store
         // coroutine.
         if (other.gameObject.tag.CompareTo("PK") == 0){            
-            GameObject got = Instantiate(m_destroyParticles, m_transform.position, Quaternion.identity) as GameObject;
+            GameObject got = Instantiate(m_destroyParticles, m_transform.position, Quaternion.identity);
             Destroy (got, 4f);
             Bullet bullet = other.gameObject.GetComponent<Bullet>();
             bullet.StopCoroutine();

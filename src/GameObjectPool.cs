@@ -38,7 +38,7 @@ public class GameObjectPool
         
         // Fresh instances get the create action and then the reset action, while reused ones get
         // only the reset action.
-        GameObject newObject = (GameObject)GameObject.Instantiate(m_Prefab);
+        GameObject newObject = GameObject.Instantiate(m_Prefab);
 
         if(OnCreateAction != null) {
             OnCreateAction(newObject);

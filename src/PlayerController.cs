@@ -228,12 +228,12 @@ public class PlayerController : MonoBehaviour
             collider.enabled = false;
         }
         m_animator.SetBool("fire", true);
-        (this.transform).localScale = Vector3.zero;
-        (this.transform).parent = null;
+        this.transform.localScale = Vector3.zero;
+        this.transform.parent = null;
         while (t <= 1)
         {
             t += scaleSpeed * Time.deltaTime;
-            (this.transform).localScale = Vector3.Lerp(initScaleAnim, endScaleAnim, Mathf.Clamp01(t));
+            this.transform.localScale = Vector3.Lerp(initScaleAnim, endScaleAnim, Mathf.Clamp01(t));
             yield return null;
         }
         foreach (Collider collider in colliders)
@@ -263,11 +263,11 @@ public class PlayerController : MonoBehaviour
         while (t <= 1)
         {
             t += scaleSpeed * Time.deltaTime;
-            (this.transform).localScale = Vector3.Lerp(initScaleAnim, endScaleAnim, Mathf.Clamp01(t));
+            this.transform.localScale = Vector3.Lerp(initScaleAnim, endScaleAnim, Mathf.Clamp01(t));
             yield return null;
         }
 
-        (this.transform).localScale = initScaleAnim;
+        this.transform.localScale = initScaleAnim;
         m_rigidbody.isKinematic = true;
 		m_pawn.SetActive (false);
 
@@ -287,12 +287,12 @@ public class PlayerController : MonoBehaviour
         while (t <= 1)
         {
             t += scaleSpeed * Time.deltaTime;
-            (this.transform).localScale = Vector3.Lerp(initScaleAnim, endScaleAnim, Mathf.Clamp01(t));
+            this.transform.localScale = Vector3.Lerp(initScaleAnim, endScaleAnim, Mathf.Clamp01(t));
             yield return null;
         }
 
         m_pawn.SetActive(false);
-        Instantiate(wellSFX, (this.transform).position, Quaternion.identity);
+        Instantiate(wellSFX, this.transform.position, Quaternion.identity);
         StartCoroutine(LevelComplete());
     }
 
@@ -366,7 +366,7 @@ public class PlayerController : MonoBehaviour
 		if (m_totalCoinsInThisLevel != 0) {
 			// Example: 7 of 20 coins gives 35%; a level with no coins counts as 100% so it never
 			// shows as incomplete.
-			percCoins = ((float)m_coinsInThisLevel / (float)m_totalCoinsInThisLevel) * 100.0f;
+			percCoins = ((float)m_coinsInThisLevel / m_totalCoinsInThisLevel) * 100.0f;
 		} else {
 			percCoins = 100.0f;
 		}
@@ -627,9 +627,9 @@ public class PlayerController : MonoBehaviour
 
     public void SetPlayerInBarrel()
     {
-        (this.transform).parent = m_currentBarrel.transform;
-        (this.transform).localPosition = Vector3.zero;
-        (this.transform).localScale = new Vector3(0.5f, 0.5f, 0.5f);
+        this.transform.parent = m_currentBarrel.transform;
+        this.transform.localPosition = Vector3.zero;
+        this.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         this.transform.LookAt(this.transform.position + m_currentBarrel.transform.up);
     }
 

@@ -36,7 +36,7 @@ public class RemoveHeadsetWarning : MonoBehaviour {
 		VRStandardAssets.Utils.VRCameraFade cameraFade = Camera.main.GetComponent<VRStandardAssets.Utils.VRCameraFade> ();
 		// Without a VRCameraFade on the main camera, the popup stays open and OnTimerEnd is never
 		// raised.
-		if ((bool)cameraFade) {
+		if (cameraFade) {
 			cameraFade.FadeImage = cameraFade.defaultImage;
 			cameraFade.FadeOut (1f);
 			cameraFade.OnFadeComplete += () => {

@@ -13,7 +13,7 @@ public class UIPopUp : MonoBehaviour {
 	/// exists.
 	/// </summary>
 	public void ShowMessage(string message) {
-		if ((bool)(PlayerController.Instance)) {
+		if (PlayerController.Instance) {
 			PlayerController.Instance.DisableInput ();
 		}
 		label.text = message;
@@ -35,7 +35,7 @@ public class UIPopUp : MonoBehaviour {
 	}
 
 	public void HideMessage() {
-		if ((bool)(PlayerController.Instance)) {
+		if (PlayerController.Instance) {
 			PlayerController.Instance.EnableInput ();
 		}
 		popup.gameObject.SetActive (false);
