@@ -34,9 +34,8 @@ public static class FFPoolUtils
 
     public static void ResetParticles(GameObject particlesGO)
     {
-        Transform particlesGOTrans = particlesGO.transform;
         // Pooled objects keep their last rotation, so it is cleared on every reuse.
-        particlesGOTrans.rotation = Quaternion.identity;
+        particlesGO.transform.rotation = Quaternion.identity;
         particlesGO.SetActive(true);        
     }
 

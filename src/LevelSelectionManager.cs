@@ -69,14 +69,12 @@ public class LevelSelectionManager : MonoBehaviour
         // initLevel yields a name one below the range.
         for(int i = initLevel; i < endLevel; i++)
         {
-            bool locLevelUnlocked = SaveGameMgr.IsLevelUnlocked(i);
-            if (!locLevelUnlocked)
+            if (!SaveGameMgr.IsLevelUnlocked(i))
             {
                 return "Level "+(i-1);
             }
         }
-        bool locBossUnlocked = SaveGameMgr.IsLevelUnlocked(boss);
-        if (!locBossUnlocked)
+        if (!SaveGameMgr.IsLevelUnlocked(boss))
         {
             return "Boss";
         }

@@ -54,8 +54,7 @@ public static class SaveGameMgr
     public static bool IsTutorialComplete()
     {
         string tutorialCompleteKey = "TutorialComplete";
-        bool tutorialComplete = (PlayerPrefs.GetInt(tutorialCompleteKey, 0) == 1);
-        return tutorialComplete;
+        return (PlayerPrefs.GetInt(tutorialCompleteKey, 0) == 1);
     }      
 
     public static void SaveLevelUnlocked(int level)
@@ -67,16 +66,14 @@ public static class SaveGameMgr
     public static bool IsLevelUnlocked(int level)
     {
         string keyName = "UnlockedLevel" + level;
-        bool unlocked = (PlayerPrefs.GetInt(keyName, 0) == 1);
-        return unlocked;
+        return (PlayerPrefs.GetInt(keyName, 0) == 1);
     }
 
     public static float GetTopScore(int level)
     {
         string keyName = "TopScore" + level;
         // -1 means no time has been saved for this level yet.
-        float topScore = PlayerPrefs.GetFloat(keyName, -1f);
-        return topScore;
+        return PlayerPrefs.GetFloat(keyName, -1f);
     }
 
     public static void SaveTopScore(int level, float time)
@@ -108,8 +105,7 @@ public static class SaveGameMgr
     public static int GetTotalCoins()
     {
         string totalCoinsKey = "Coins";
-        int coins = PlayerPrefs.GetInt(totalCoinsKey, 0);
-        return coins;
+        return PlayerPrefs.GetInt(totalCoinsKey, 0);
     }
 
     public static void SaveTotalCoins(int totalCoins)
@@ -146,9 +142,7 @@ public static class SaveGameMgr
     {
         // This is a read-modify-write with no bound check. A negative argument lowers the total,
         // and a large one can overflow int.
-        int starsNumber = GetTotalStars();
-        int newTotalNumber = starsNumber + addedStars;
-        SaveTotalStars(newTotalNumber);
+        SaveTotalStars(GetTotalStars() + addedStars);
     }
 
     public static int GetLevelStars(int level)
@@ -172,8 +166,7 @@ public static class SaveGameMgr
     public static bool IsStarCollected(int level, int starNumber)
     {
         string starKey = StarKey(level, starNumber);
-        bool starCollected = (PlayerPrefs.GetInt(starKey, 0) == 1);
-        return starCollected;
+        return (PlayerPrefs.GetInt(starKey, 0) == 1);
     }
 
     static string StarKey(int level, int starNumber)

@@ -128,16 +128,14 @@ public class TutorialIntroduction : MonoBehaviour {
         message.text = "This arrow will help you find Flushy!";
         arrowTuto.SetActive(true);
         SpriteRenderer arrowRenderer = arrowTuto.GetComponent<SpriteRenderer>();
-        float initAlpha, endAlpha, currentPerc, speed, currentTime;
+        float initAlpha, endAlpha, currentPerc, speed;
         initAlpha = 0f; endAlpha = 1f;
         currentPerc = 0f;
         speed = MotionEqHelp.Speed(1f, 0.75f);
-        currentTime = 0f;
         // This loops until NextTutorial stops it, while the other steps finish after one frame.
         while(true)
         {
             do {
-                currentTime += Time.deltaTime;
                 currentPerc += speed * Time.deltaTime;
                 float currentAlpha = Mathf.Lerp(initAlpha, endAlpha, Mathf.Clamp01(currentPerc));
                 Color arrowColor = arrowRenderer.color;

@@ -24,8 +24,7 @@ public class UICloud : MonoBehaviour {
         }
         else if(currentSceneID < 31)
         {
-            string levelText = "Level " + currentSceneID.ToString();
-            m_levelTxt.Text = levelText;
+            m_levelTxt.Text = "Level " + currentSceneID.ToString();
         }
         else if (currentSceneID < 34)
         {
