@@ -39,9 +39,9 @@ public static class FFPoolUtils
         particlesGO.SetActive(true);        
     }
 
-    public static void DeactivateGO(GameObject particlesGO)
+    public static void DeactivateGO(GameObject go)
     {
-        particlesGO.SetActive(false);
+        go.SetActive(false);
     }
 
     public static void ResetSFX(GameObject sfxGO)

@@ -376,7 +376,7 @@ public class PlayerController : MonoBehaviour
     private void StarLogic()
     {
         int totStars = SaveGameMgr.GetTotalStars();
-        int locStars = SaveGameMgr.GetLevelStars(m_level);
+        int levelStars = SaveGameMgr.GetLevelStars(m_level);
         // Only stars not already collected set a flag in m_starsGot, so a replay adds only newly
         // found stars to both totals.
         for(int i = 0; i < m_starsGot.Length; i++)
@@ -385,11 +385,11 @@ public class PlayerController : MonoBehaviour
             {
                 SaveGameMgr.SaveStar(m_level, i);
                 totStars++;
-                locStars++;
+                levelStars++;
             }
         }
         SaveGameMgr.SaveTotalStars(totStars);
-        SaveGameMgr.SaveLevelStars(m_level, locStars);
+        SaveGameMgr.SaveLevelStars(m_level, levelStars);
     }
 
 	private void SaveScoreIfBetter()

@@ -118,15 +118,15 @@ public static class SaveGameMgr
     {
         // This key is "Coins" plus the level, e.g. "Coins3", so it stays apart from the total
         // under "Coins".
-        string coinsPercValue = "Coins" + level;
+        string coinsPercKey = "Coins" + level;
         // The cast truncates toward zero, so 87.9 is stored as 87 and -0.5 as 0.
-        PlayerPrefs.SetInt(coinsPercValue, (int)gatheredCoinsPerc);
+        PlayerPrefs.SetInt(coinsPercKey, (int)gatheredCoinsPerc);
     }
 
     public static int GetCoinsPerc(int level)
     {
-        string coinsPercValue = "Coins" + level;
-        return PlayerPrefs.GetInt(coinsPercValue, 0);
+        string coinsPercKey = "Coins" + level;
+        return PlayerPrefs.GetInt(coinsPercKey, 0);
     }
 
     public static int GetTotalStars()

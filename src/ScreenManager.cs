@@ -22,9 +22,9 @@ public class ScreenManager : MonoBehaviour {
     {
         FadeOut(failImage, fadeOutTime, OnFadeComplete);
     }
-    public void FadeInFailImage(float fadeOutTime, System.Action OnFadeComplete = null)
+    public void FadeInFailImage(float fadeInTime, System.Action OnFadeComplete = null)
     {
-        FadeIn(failImage, fadeOutTime, OnFadeComplete);
+        FadeIn(failImage, fadeInTime, OnFadeComplete);
     }
 
 
@@ -32,18 +32,18 @@ public class ScreenManager : MonoBehaviour {
     {
         FadeOut(fadeImage, fadeOutTime, OnFadeComplete);
     }
-    public void FadeInBetweenImage(float fadeOutTime, System.Action OnFadeComplete = null)
+    public void FadeInBetweenImage(float fadeInTime, System.Action OnFadeComplete = null)
     {
-        FadeIn(fadeImage, fadeOutTime, OnFadeComplete);
+        FadeIn(fadeImage, fadeInTime, OnFadeComplete);
     }
 
     public void FadeOutEndImage(float fadeOutTime, System.Action OnFadeComplete = null)
     {
         FadeOut(endImage, fadeOutTime, OnFadeComplete);
     }
-    public void FadeInEndImage(float fadeOutTime, System.Action OnFadeComplete = null)
+    public void FadeInEndImage(float fadeInTime, System.Action OnFadeComplete = null)
     {
-        FadeIn(endImage, fadeOutTime, OnFadeComplete);
+        FadeIn(endImage, fadeInTime, OnFadeComplete);
     }
 
 
