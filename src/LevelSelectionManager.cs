@@ -101,7 +101,7 @@ public class LevelSelectionManager : MonoBehaviour
 			{
 				SceneManager.LoadScene("boss2");
 			}
-			else if (next_level_index == 31)
+			else if (next_level_index == NO_BOSS_LEVELS)
 			{
 				SceneManager.LoadScene("boss3");
 			}

@@ -22,7 +22,7 @@ public class UICloud : MonoBehaviour {
         {
             m_levelTxt.Text = "Tutorial";
         }
-        else if(currentSceneID < 31)
+        else if(currentSceneID < LevelSelectionManager.NO_BOSS_LEVELS)
         {
             m_levelTxt.Text = "Level " + currentSceneID.ToString();
         }
