@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class ExitApp : MonoBehaviour
 {
-    public ExitApp()
-    {
-    }
-
     private void Update()
     {
         // Either the Cancel button or Escape quits.
